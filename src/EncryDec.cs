@@ -92,7 +92,7 @@ namespace EvveNix
                 if (eroStandComm.pub_rsaKey.getRsaKey(Key, ref p, ref m))
                 {
                     RSA rrs = new RSA(m, p);
-                    RetStr = rrs.Decrypt(StrHex);
+                    RetStr = rrs.Decrypt(EncryDec.HexToStr(StrHex));
                 }
             }
             catch (Exception ex)
