@@ -1,4 +1,5 @@
 using System;
+using Model = EvveNix;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
