@@ -73,7 +73,7 @@ namespace EvveNix
                         count++;
                     }
                     endPositionInSource = findPosinSource;
-                    findPosinSource++;
+                    findPosinSource = startPostionInSource - 1 + replace.Length;
                     findPosinFind = 0;
                     source = GetNewString(source, find, replace, startPostionInSource, endPositionInSource);
                 }
@@ -113,11 +113,11 @@ namespace EvveNix
                 }
             }
 
-            for (int i = endIndex + 1; i < newLength; i++)
+            for (int i = endIndex; i < source.Length; i++)
             {
                 if (i - 1 < source.Length)
                 {
-                    newCharSource[i] = source.ToCharArray()[i - 1];
+                    newCharSource[n + replace.Length + i - endIndex] = source.ToCharArray()[i];
                 }
             }
             return string.Concat(newCharSource);

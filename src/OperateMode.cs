@@ -28,7 +28,7 @@ namespace EvveNix
                 case OperateMode10.import:
                     return "import";
                 case OperateMode10.audition:
-                    return "auditioin";
+                    return "audition";
                 case OperateMode10.turndown:
                     return "turndown";
 				case OperateMode10.batchauditing:
