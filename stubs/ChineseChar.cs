@@ -1,6 +1,6 @@
 // Stand-in for Microsoft.International.Converters.PinYinConverter.ChineseChar, which no served
 // package has. The readings come from Debian's Unihan data (package unicode-data), loaded once:
-// a character's kHanyuPinyin readings followed by its kMandarin reading, each written as plain
+// a character's kHanyuPinyin and kXHC1983 readings followed by its kMandarin reading, each written as plain
 // letters plus a tone digit (5 for the neutral tone), ü as V, e.g. "ZHONG1".
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -52,14 +52,14 @@ namespace Microsoft.International.Converters.PinYinConverter
                 string line;
                 while ((line = reader.ReadLine()) != null)
                 {
-                    // U+4E2D<TAB>kHanyuPinyin<TAB>10028.100:zhōng,zhòng
+                    // U+4E2D<TAB>kHanyuPinyin<TAB>10028.100:zhōng,zhòng, U+957F<TAB>kXHC1983<TAB>0121.040:cháng 1456.020:zhǎng
                     string[] fields = line.Split('\t');
                     if (fields.Length < 3 || !fields[0].StartsWith("U+") || fields[0].Length > 6)
                     {
                         continue;
                     }
                     char ch = (char)int.Parse(fields[0].Substring(2), NumberStyles.HexNumber);
-                    Dictionary<char, List<string>> target = fields[1] == "kHanyuPinyin" ? hanyu : fields[1] == "kMandarin" ? mandarin : null;
+                    Dictionary<char, List<string>> target = fields[1] == "kHanyuPinyin" || fields[1] == "kXHC1983" ? hanyu : fields[1] == "kMandarin" ? mandarin : null;
                     if (target == null)
                     {
                         continue;
