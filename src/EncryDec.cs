@@ -210,7 +210,7 @@ namespace EvveNix
             }
             catch
             {
-                return encryptString;
+                throw;
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Xunit;
 
@@ -34,13 +35,13 @@ namespace EvveNix.Tests
         }
 
         [Fact]
-        public void DesRoundTripsAndShortKeyReturnsInput()
+        public void DesRoundTripsAndShortKeyThrows()
         {
             string cipher = EncryDec.EncryptMD5("张三 abc", "12345678");
 
             Assert.NotEqual("张三 abc", cipher);
             Assert.Equal("张三 abc", EncryDec.DecryptMD5(cipher, "12345678"));
-            Assert.Equal("张三 abc", EncryDec.EncryptMD5("张三 abc", "1234"));
+            Assert.Throws<ArgumentOutOfRangeException>(() => EncryDec.EncryptMD5("张三 abc", "1234"));
         }
     }
 }
