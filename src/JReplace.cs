@@ -43,8 +43,10 @@ namespace EvveNix
                         else//不重复
                         {
                             sourceFlag = false;
+                            // A partial match that fails here is retried from the character after
+                            // its first one, which may start a real match.
+                            findPosinSource = findPosinFind == 0 ? findPosinSource + 1 : startPostionInSource;
                             findPosinFind = 0;
-                            findPosinSource++;
                         }
                     }
                     else
@@ -85,12 +87,11 @@ namespace EvveNix
                 }
             }
             // Unfilled slots of the char array are '\0'. They are trimmed at the ends and turned
-            // into spaces inside, and trailing spaces are then removed, including any the source
-            // already had.
+            // into spaces inside; spaces the source already had are kept.
             string tempSource = source.TrimEnd('\0');
             tempSource = tempSource.Trim('\0');
             tempSource = tempSource.Replace('\0', ' ');
-            return tempSource.TrimEnd(' ');
+            return tempSource;
         }
 
         public static string GetNewString(string source, string find, string replace, int startIndex, int endIndex)

@@ -20,6 +20,8 @@ namespace EvveNix.Tests
         [InlineData("abcabc", "abc", "x", "xx")]
         [InlineData("张三李四张三", "张三", "王五", "王五李四王五")]
         [InlineData("abcd", "xy", "z", "abcd")]
+        // The partial match "aa" at 0 fails on "a"; the real match starts at 1.
+        [InlineData("aaab", "aab", "x", "ax")]
         public void ReplaceAndEReplaceAgree(string source, string find, string replace, string expected)
         {
             Assert.Equal(expected, JReplace.Replace(source, find, replace));
