@@ -12,6 +12,8 @@ namespace EvveNix
         /// Created once and reused by every call.
         /// </summary>
         static SpeechSynthesizer synth;
+        /// <summary>One request at a time speaks through the shared synthesizer.</summary>
+        static readonly object speakLock = new object();
         static SpeechSynthesizer GetSpeechSynthesizerInstance()
         {
             if (synth == null)
@@ -57,11 +59,14 @@ namespace EvveNix
                 Directory.CreateDirectory(audioPath);
             }
             string url = @"Audio/" + czyid + "/" + czyid + @".mp3";
-            synth.SetOutputToWaveFile(file);
-            //朗读传入的文本  
-            synth.Speak(reqText);
-            // Detaches output from the file so the next call can write to it again.
-            synth.SetOutputToNull();
+            lock (speakLock)
+            {
+                synth.SetOutputToWaveFile(file);
+                //朗读传入的文本  
+                synth.Speak(reqText);
+                // Detaches output from the file so the next call can write to it again.
+                synth.SetOutputToNull();
+            }
             return url;
         }
     }
