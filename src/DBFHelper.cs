@@ -332,6 +332,7 @@ namespace EvveNix
             // widths are byte counts under code page 936, where a Chinese character takes two
             // bytes, so a 50-wide name column holds at most 25 Chinese characters.
             record.AllowDecimalTruncate = true;
+            record.AllowStringTruncate = true;
             // This typed list is built but not read further in this method; the rows below come
             // straight from arrData.
             List<FmjlDBF> defhouList =JsonHelper.DeserializeJsonToList<FmjlDBF>(JsonHelper.SerializeObject(arrData));

@@ -110,8 +110,11 @@ namespace EvveNix
             Clear();
         }
 
-        /// <summary>Lets a value longer than its column be cut to the column's width in bytes.</summary>
+        /// <summary>Lets a Number value longer than its column be cut to the column's width.</summary>
         public bool AllowDecimalTruncate { get; set; }
+
+        /// <summary>Lets any other value longer than its column be cut to the column's width in bytes.</summary>
+        public bool AllowStringTruncate { get; set; }
 
         public string this[int index]
         {
@@ -123,7 +126,7 @@ namespace EvveNix
                 int chars = text.Length;
                 while (header.Encoding.GetByteCount(text.Substring(0, chars)) > column.Length)
                 {
-                    if (!AllowDecimalTruncate)
+                    if (!(column.ColumnType == DbfColumn.DbfColumnType.Number ? AllowDecimalTruncate : AllowStringTruncate))
                     {
                         throw new ArgumentOutOfRangeException("value", "Value is longer than column " + column.Name + ".");
                     }
