@@ -230,7 +230,7 @@ namespace EvveNix
                             }
                         }
                     }
-                    string Path = Request.Path + @"ExportFile\";
+                    string Path = Request.MapPath("./") + @"ExportFile\";
                     if (!Directory.Exists(Path))  //判断文件夹是否存在，如果不存在创建
                     {
                         Directory.CreateDirectory(Path);
@@ -254,6 +254,7 @@ namespace EvveNix
                 }
                 catch (Exception ex)
                 {
+                    StatusCode = Model.StatusCode._400;
                     message = ex.Message.ToString().Replace((char)13, ' ').Replace((char)10, ' ').Replace((char)9, ' ').Replace((char)10, ' ').Replace((char)9, ' ');
                 }
             }
@@ -261,7 +262,7 @@ namespace EvveNix
             {
                 message = "没有需要导出的数据";
             }
-            builder.AppendFormat("{{\"statusCode\":\"{0}\",\"message\":\"{1}\",\"url\":\"{2}\"}},", StatusCode, message, url);
+            builder.AppendFormat("{{\"statusCode\":\"{0}\",\"message\":\"{1}\",\"url\":\"{2}\"}},", StatusCode, HttpUtility.JavaScriptStringEncode(message), url);
             return builder.ToString().TrimEnd(',');
         }
 

@@ -57,22 +57,16 @@ namespace EvveNix.Tests
         }
 
         [Fact]
-        public void ExcelLinkSavesTheWorkbookAndAnswersJson()
+        public void ExcelLinkSavesTheWorkbookBesideThePageAndAnswersJson()
         {
             string file = "j" + Guid.NewGuid().ToString("N") + ".xls";
-            // The folder is built from Request.Path and the link from what follows "http" in it.
-            string saved = "/http/Default.aspxExportFile/" + file;
-            try
-            {
-                Reply reply = Site.Instance.Get("http/Default.aspx", "job=json&file=" + file + "&name=张三");
+            Reply reply = Site.Instance.Get("http/Default.aspx", "job=json&file=" + file + "&name=张三");
 
-                Assert.Equal("{\"statusCode\":\"200\",\"message\":\"Excel生成成功!\",\"url\":\"http/Default.aspxExportFile/" + file + "\"}", reply.Text);
-                Assert.Equal("张三", Cell(Sheet(File.ReadAllBytes(saved)), 1, 0));
-            }
-            finally
-            {
-                File.Delete(saved);
-            }
+            // The folder is ExportFile beside the page, and the link what follows "http" in its path.
+            Assert.Equal("{\"statusCode\":\"200\",\"message\":\"Excel生成成功!\",\"url\":\"http/ExportFile/" + file + "\"}", reply.Text);
+            Assert.Equal("张三", Cell(Sheet(File.ReadAllBytes(Site.Root + "http/ExportFile/" + file)), 1, 0));
+            // At the site root the path holds no "http", so the link step fails: no success.
+            Assert.StartsWith("{\"statusCode\":\"400\"", Site.Instance.Get("Default.aspx", "job=json&file=" + file + "&name=张三").Text);
 
             Assert.Equal("{\"statusCode\":\"400\",\"message\":\"没有需要导出的数据\",\"url\":\"\"}", Site.Instance.Get("http/Default.aspx", "job=json&file=" + file).Text);
         }
