@@ -288,7 +288,7 @@ namespace EvveNix
                 {
                     Directory.CreateDirectory(Request.Server.MapPath(path));
                 }
-                FileStream outFile = new FileStream(opFile, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                FileStream outFile = new FileStream(opFile, FileMode.Create, FileAccess.ReadWrite);
                 try
                 {
                     //创建Excel文件的对象
@@ -298,6 +298,10 @@ namespace EvveNix
                     ICellStyle style = book.CreateCellStyle();
                     style.BorderBottom = BorderStyle.Thin;
                     style.VerticalAlignment = VerticalAlignment.Center;
+                    style.Alignment = HorizontalAlignment.Left;
+                    ICellStyle numberStyle = book.CreateCellStyle();
+                    numberStyle.CloneStyleFrom(style);
+                    numberStyle.Alignment = HorizontalAlignment.Right;
                     sheet1.GetRow(0).Cells[0].SetCellValue(tableName);
                     int rowStartIndex = startRow;
                     IRow uprow = sheet1.GetRow(rowStartIndex);
@@ -344,8 +348,15 @@ namespace EvveNix
                                 var cell = row.CreateCell(ColIndex++);
                                 cell.CellStyle = style;
                                 cell.SetCellType((type == "byte" || type.StartsWith("int") || type.StartsWith("decimal") || type.StartsWith("double")) ? CellType.Numeric : CellType.String);
-                                cell.SetCellValue(value);
-                                cell.CellStyle.Alignment = cell.CellType == CellType.Numeric ? HorizontalAlignment.Right : HorizontalAlignment.Left;
+                                if (cell.CellType == CellType.Numeric && value != "")
+                                {
+                                    cell.SetCellValue(Convert.ToDouble(value));
+                                }
+                                else
+                                {
+                                    cell.SetCellValue(value);
+                                }
+                                cell.CellStyle = cell.CellType == CellType.Numeric ? numberStyle : style;
                             }
                         }
                     }
@@ -375,6 +386,7 @@ namespace EvveNix
                     ms.Flush();
                     ms.Position = 0;
                     ms.Close();
+                    throw;
                 }
             }
             return ms;

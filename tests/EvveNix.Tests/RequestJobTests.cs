@@ -71,12 +71,11 @@ namespace EvveNix.Tests
             Assert.Equal("{\"statusCode\":\"400\",\"message\":\"没有需要导出的数据\",\"url\":\"\"}", Site.Instance.Get("http/Default.aspx", "job=json&file=" + file).Text);
         }
 
-        [Fact]
-        public void TemplateFillWritesTitleNumberedRowsAndPrintTime()
+        static string Template(string sheetName)
         {
             string template = Path.Combine(Path.GetTempPath(), "template-" + Guid.NewGuid().ToString("N") + ".xls");
             HSSFWorkbook book = new HSSFWorkbook();
-            ISheet sheet = book.CreateSheet("Sheet1");
+            ISheet sheet = book.CreateSheet(sheetName);
             sheet.CreateRow(0).CreateCell(0).SetCellValue("title");
             IRow keys = sheet.CreateRow(1);
             keys.CreateCell(0).SetCellValue("no");
@@ -86,8 +85,21 @@ namespace EvveNix.Tests
             {
                 book.Write(stream);
             }
+            return template;
+        }
 
-            Reply reply = Site.Instance.Get("Default.aspx", "job=render&title=名单&template=" + HttpUtility.UrlEncode(template) + "&name=张三,李四&ok=true,false");
+        [Fact]
+        public void TemplateFillWritesTitleNumberedRowsAndPrintTime()
+        {
+            string template = Template("Sheet1");
+            Site site = Site.Instance;
+            // An older, longer export of the same name.
+            Directory.CreateDirectory(Site.Root + "Print");
+            File.WriteAllBytes(Site.Root + "Print/名单.xls", new byte[100000]);
+
+            Reply reply = site.Get("Default.aspx", "job=render&title=名单&template=" + HttpUtility.UrlEncode(template) + "&name=张三,李四&ok=true,false");
+
+            Assert.Equal(reply.Body, File.ReadAllBytes(Site.Root + "Print/名单.xls"));
 
             foreach (byte[] xls in new[] { reply.Body, File.ReadAllBytes(Site.Root + "Print/名单.xls") })
             {
@@ -97,6 +109,11 @@ namespace EvveNix.Tests
                 Assert.Equal(new[] { "2", "李四", "×" }, new[] { Cell(filled, 2, 0), Cell(filled, 2, 1), Cell(filled, 2, 2) });
                 Assert.StartsWith("打印时间：", Cell(filled, 4, 0));
             }
+
+            // A template with no Sheet1: the failure comes out of the fill, not an empty workbook.
+            reply = site.Get("Default.aspx", "job=render&title=名单&template=" + HttpUtility.UrlEncode(Template("Other")));
+            Assert.Equal(500, reply.Status);
+            Assert.Contains("EvveNix.JExcel.RenderToExcel", reply.Text);
         }
 
         [Fact]
