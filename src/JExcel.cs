@@ -95,9 +95,10 @@ namespace EvveNix
 
                                 NPOI.SS.UserModel.ICell cell = row1.CreateCell(i);
                                 ICellStyle columnStyle = book.CreateCellStyle();
+                                columnStyle.CloneStyleFrom(style);
                                 columnStyle.VerticalAlignment = VerticalAlignment.Center;
                                 IFont font1 = book.CreateFont();
-                                font1.Boldweight = 16 * 180;
+                                font1.Boldweight = (short)FontBoldWeight.Bold;
                                 columnStyle.SetFont(font1);
                                 cell.SetCellValue(ds.Tables[0].Columns[i].Caption);
                                 cell.CellStyle = style;
@@ -214,9 +215,10 @@ namespace EvveNix
 
                                 NPOI.SS.UserModel.ICell cell = row1.CreateCell(i);
                                 ICellStyle columnStyle = book.CreateCellStyle();
+                                columnStyle.CloneStyleFrom(style);
                                 columnStyle.VerticalAlignment = VerticalAlignment.Center;
                                 IFont font1 = book.CreateFont();
-                                font1.Boldweight = 16 * 180;
+                                font1.Boldweight = (short)FontBoldWeight.Bold;
                                 columnStyle.SetFont(font1);
                                 cell.SetCellValue(ds.Tables[0].Columns[i].Caption);
                                 cell.CellStyle = style;
