@@ -259,10 +259,10 @@ namespace EvveNix
                 // Reads the whole file as GB2312, the encoding LogSave writes.
                 using (StreamReader streamReader = new StreamReader(path, Encoding.GetEncoding("GB2312")))
                 {
-                    string listBindDataTable = streamReader.ReadToEnd();
+                    string content = streamReader.ReadToEnd();
                     streamReader.Close();
                     streamReader.Dispose();
-                    return listBindDataTable;
+                    return content;
                 }
             }
             catch (Exception ex)
