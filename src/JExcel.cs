@@ -249,7 +249,7 @@ namespace EvveNix
                     fileDown.Close();
                     StatusCode = Model.StatusCode._200;
                     message = "Excel生成成功!";
-                    url = "http" + System.Text.RegularExpressions.Regex.Split(Path + FileName, "http", System.Text.RegularExpressions.RegexOptions.IgnoreCase)[1].Replace('\\', '/').Replace('\\', '/').Replace('\\', '/').Replace('\\', '/');
+                    url = "http" + System.Text.RegularExpressions.Regex.Split(Path + FileName, "http", System.Text.RegularExpressions.RegexOptions.IgnoreCase)[1].Replace('\\', '/');
                     /// 删除之前导出的
                     Thread newthread1 = new Thread(new ParameterizedThreadStart(DeleteXls));
                     newthread1.Start(HttpContext.Current.Server.MapPath("~/http/"));
@@ -257,7 +257,7 @@ namespace EvveNix
                 catch (Exception ex)
                 {
                     StatusCode = Model.StatusCode._400;
-                    message = ex.Message.ToString().Replace((char)13, ' ').Replace((char)10, ' ').Replace((char)9, ' ').Replace((char)10, ' ').Replace((char)9, ' ');
+                    message = ex.Message.Replace('\r', ' ').Replace('\n', ' ').Replace('\t', ' ');
                 }
             }
             else
