@@ -243,7 +243,6 @@ namespace EvveNix
                     file.Close();
                     /// 创建下载文件
                     FileStream fileDown = new FileStream(Path + FileName, FileMode.Open);// 打开下载文件
-                    string destFileName = Path + FileName;
                     byte[] bytes = new byte[(int)fileDown.Length];
                     fileDown.Read(bytes, 0, bytes.Length);
                     fileDown.Close();
@@ -335,7 +334,7 @@ namespace EvveNix
                                     var cell2 = row.CreateCell(ColIndex++);
                                     cell2.CellStyle = style;
                                     cell2.SetCellType(CellType.String);
-                                    cell2.SetCellValue((double)n++);
+                                    cell2.SetCellValue(n++);
                                     continue;
                                 }
                                 var col = table.Columns[item];
