@@ -140,41 +140,41 @@ namespace EvveNix
             else
             {
                 char[] origin = originalString.ToCharArray();
-                char[] @to = strToBeReplaced.ToCharArray();
-                char[] @by = strToReplace.ToCharArray();
+                char[] to = strToBeReplaced.ToCharArray();
+                char[] by = strToReplace.ToCharArray();
                 List<char> newCl = new List<char>();
 
                 for (int o = 0; o < origin.Count(); o++)
                 {
 
-                    if (origin[o] == @to[0])
+                    if (origin[o] == to[0])
                     {
-                        bool boo = false;
+                        bool matched = false;
 
-                        for (int i = 0; i < @to.Count(); i++)
+                        for (int i = 0; i < to.Count(); i++)
                         {
                             // The bounds test lets a partial match at the end of the string fall
                             // through, copying that character unchanged.
-                            if((o+i)< origin.Count() && origin[o + i] == @to[i])
+                            if((o+i)< origin.Count() && origin[o + i] == to[i])
                             {
-                                boo = true;
+                                matched = true;
                             }
                             else
                             {
-                                boo = false;
+                                matched = false;
                                 break;
                             }
                         }
 
-                        if (boo)
+                        if (matched)
                         {
                             // Moves o to the last matched character. The loop increment then steps
                             // past the match.
-                            o += @to.Count() - 1;
+                            o += to.Count() - 1;
 
-                            for (int p = 0; p < @by.Count(); p++)
+                            for (int p = 0; p < by.Count(); p++)
                             {
-                                newCl.Add(@by[p]);
+                                newCl.Add(by[p]);
                             }
 
                         }
