@@ -36,7 +36,7 @@ namespace EvveNix
                 }
                 // Library readings carry a tone digit, so stripping digits and lowercasing merges
                 // tones into one spelling. Digits in non-Chinese input vanish too.
-                dicList = dicList.ConvertAll(p => Regex.Replace(p, @"\d", String.Empty)).ToList().ConvertAll(p => p.ToLower());
+                dicList = dicList.ConvertAll(p => Regex.Replace(p, @"\d", String.Empty)).ConvertAll(p => p.ToLower());
 
                 dicList = dicList.Where(p => !string.IsNullOrWhiteSpace(p)).Distinct().ToList();
                 if (dicList.Any())
