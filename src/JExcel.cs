@@ -347,7 +347,6 @@ namespace EvveNix
                                     value = value == "True" ? "√" : (value == "False" ? "×" : value);
                                 }
                                 var cell = row.CreateCell(ColIndex++);
-                                cell.CellStyle = style;
                                 cell.SetCellType((type == "byte" || type.StartsWith("int") || type.StartsWith("decimal") || type.StartsWith("double")) ? CellType.Numeric : CellType.String);
                                 if (cell.CellType == CellType.Numeric && value != "")
                                 {
